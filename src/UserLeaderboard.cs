@@ -124,7 +124,7 @@ public class UserLeaderboard : MonoBehaviour {
         }
     }
 
-    void switchView()
+    public void switchView()
     {
         // topTenView starts false, so the first call shows the top ten.
         topTenView = !topTenView;
