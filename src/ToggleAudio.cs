@@ -44,7 +44,7 @@ public class ToggleAudio : MonoBehaviour {
         {
             soundOff.SetActive(true);
             soundOn.SetActive(false);
-            AudioListener.volume = 1;
+            AudioListener.volume = 0;
             PlayerPrefs.SetInt("ToggleAudio", 1);
         }
     }

@@ -67,7 +67,7 @@ public class MenuTests
         Assert.False(scene.toggle.soundOff.activeSelf);
         Shows("sound on, volume 0.8\n");
         Assert.Equal(0, PlayerPrefs.GetInt("ToggleAudio"));
-        Click("sound");
+        scene.Click("sound");
         Assert.True(scene.toggle.soundOff.activeSelf);
         Shows("sound off, volume 0\n");
         Assert.Equal(1, PlayerPrefs.GetInt("ToggleAudio"));
