@@ -57,10 +57,9 @@ public class UserLeaderboard : MonoBehaviour {
             form.AddField("rankPost", GetComponent<RetrieveUserData>().data[3]);
             WWW www = new WWW(playerRankURL, form);
             yield return www;
-            string request = www.text;
             // The reply is '|'-separated with each field URL-escaped, shown one per line without a
             // trailing newline; "a|b" becomes "a\nb".
-            playerRank = request.Split('|');
+            playerRank = www.text.Split('|');
 
             for (int x = 0; x < playerRank.Length; x++)
                 playerRank[x] = WWW.UnEscapeURL(playerRank[x]);
@@ -95,8 +94,7 @@ public class UserLeaderboard : MonoBehaviour {
         {
             WWW www = new WWW(topTenURL);
             yield return www;
-            string request = www.text;
-            top10 = request.Split('|');
+            top10 = www.text.Split('|');
 
             for (int x = 0; x < top10.Length; x++)
                 top10[x] = WWW.UnEscapeURL(top10[x]);
