@@ -115,7 +115,7 @@ public class UserToDatabase : MonoBehaviour
             for (int i = 0; i < 32; ++i)
             {
                 rng.GetBytes(buffer);
-                id += chars[(int)(BitConverter.ToUInt32(buffer, 0) % (uint)chars.Length)];
+                id += chars[BitConverter.ToUInt32(buffer, 0) % (uint)chars.Length];
             }
         }
     }
